@@ -366,7 +366,7 @@ private static AndroidJavaClass AdClass;
 			spawnWarrior (fighter3,2);
 		}			
 		if (Input.GetKeyUp (KeyCode.Escape)) {if (paused)
-									Application.LoadLevel ("menu");
+									{ setPause (false); Application.LoadLevel ("menu"); }
 								else
 									setPause (true);
 					}

@@ -15,6 +15,8 @@ public abstract class GameTest
 		Time.timeScale = 1;
 		Application.quitRequested = false;
 		Levels.Register();
+		Engine.levels["empty"] = delegate { };
+		Load("empty");
 	}
 
 	protected static string Level { get { return Application.loadedLevelName; } }

@@ -4,7 +4,9 @@
  *   tap NAME      press and release at the centre of the GUITexture whose object is NAME
  *   key NAME      press and release a KeyCode (Z, X, C, Escape)
  *   wait SECONDS  run frames of 1/30 s
- *   show          print the level, its enabled GUITexts and its other active objects
+ *   show          print the level, its enabled GUITexts, its enabled GUITextures as [NAME] and its other
+ *                 active objects
+ * A line it can't follow is answered with one line saying why.
  */
 using System;
 using System.Globalization;
@@ -31,6 +33,11 @@ public static class Play
 	public static bool Run(string line)
 	{
 		string[] words = line.Split(' ');
+		if (words.Length < 2 && (words[0] == "tap" || words[0] == "key" || words[0] == "wait"))
+		{
+			Console.WriteLine(words[0] + " needs an argument");
+			return true;
+		}
 		switch (words[0])
 		{
 		case "tap":
@@ -49,14 +56,25 @@ public static class Play
 			Input.mouseUp = true;
 			return Frame();
 		case "key":
-			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+			KeyCode key;
+			if (!Enum.TryParse(words[1], out key) || !Enum.IsDefined(typeof(KeyCode), key))
+			{
+				Console.WriteLine("no key " + words[1]);
+				return true;
+			}
 			Input.keysDown.Add(key);
 			if (!Frame())
 				return false;
 			Input.keysUp.Add(key);
 			return Frame();
 		case "wait":
-			for (int i = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FrameTime); i > 0; i--)
+			float seconds;
+			if (!float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+			{
+				Console.WriteLine("no number of seconds: " + words[1]);
+				return true;
+			}
+			for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--)
 				if (!Frame())
 					return false;
 			return true;
@@ -89,6 +107,9 @@ public static class Play
 		foreach (GUIText text in UnityEngine.Object.FindObjectsOfType(typeof(GUIText)))
 			if (text.enabled)
 				Console.WriteLine(text.name + ": " + text.text);
+		foreach (GUITexture texture in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)))
+			if (texture.enabled)
+				Console.WriteLine("[" + texture.name + "]");
 		foreach (GameObject o in Engine.objects.Where(o => o.activeInHierarchy && o.GetComponent(typeof(GUIElement)) == null))
 		{
 			Vector3 p = o.transform.position;

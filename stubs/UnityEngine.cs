@@ -452,7 +452,10 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (started && !destroyed)
+			{
 				Send("OnDisable");
+				Send("OnDestroy");
+			}
 			base.DestroyNow();
 		}
 	}

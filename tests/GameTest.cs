@@ -14,6 +14,7 @@ public abstract class GameTest
 		MyDataBean.instance = null;
 		Time.timeScale = 1;
 		Application.quitRequested = false;
+		SponsorPay.SponsorPayPluginMonoBehaviour.PluginInstance = new SponsorPay.SponsorPayPlugin();
 		Levels.Register();
 		Engine.levels["empty"] = delegate { };
 		Load("empty");

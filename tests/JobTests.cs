@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using SponsorPay;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,15 @@ public class JobTests : GameTest
 		Run("wait 0.3");
 		Assert.True(GameObject.Find("crate").transform.position.x > 12.1f);
 		Assert.Null(GameObject.Find("testForce"));
+
+		// It explodes once: a crate that comes within reach later is not pushed.
+		Load("menu");
+		Transform crate = GameObject.Find("crate").transform;
+		crate.position = new Vector3(100, 0, 0);
+		Run("wait 5.2");
+		crate.position = new Vector3(12, 0, 0);
+		Run("wait 0.2");
+		Assert.Equal(12f, crate.position.x);
 	}
 
 	[Fact]
@@ -184,7 +194,8 @@ public class JobTests : GameTest
 	public void PauseResumesExitsAndEscapeLeavesTheGameUnpaused()
 	{
 		Load("bugs");
-		Run("tap pauseBut");
+		Run("wait 6", "tap pauseBut", "tap butSpawnFigher1", "key Z");
+		Assert.Null(GameObject.Find("Warrior1"));
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameObject.Find("exitBut").GetComponent<GUITexture>().enabled);
 		Run("tap unpauseBut");
@@ -248,7 +259,10 @@ public class JobTests : GameTest
 	public void OfferWallCoinsAreCreditedAndKept()
 	{
 		Load("getgems");
-		GameObject.Find("getgems").GetComponent<getgems>().OnSPDeltaOfCoinsReceived(25, "t1");
+		Load("getgems");
+		// The offer wall credits through the plug-in's event; only this visit's screen is subscribed.
+		FieldInfo credit = typeof(SponsorPayPlugin).GetField("OnDeltaOfCoinsReceived", BindingFlags.Instance | BindingFlags.NonPublic);
+		((Action<double, string>)credit.GetValue(SponsorPayPluginMonoBehaviour.PluginInstance))(25, "t1");
 		Run("wait 0.1");
 		Assert.Equal("25", Text("gemsAmount"));
 		Assert.Equal(25, PlayerPrefs.GetInt("gems"));
@@ -256,6 +270,11 @@ public class JobTests : GameTest
 		Assert.Equal("selectLevel", Level);
 		Load("getgems");
 		Run("key Escape");
+		Assert.Equal("selectLevel", Level);
+
+		SponsorPayPluginMonoBehaviour.PluginInstance = null;
+		Load("getgems");
+		Run("tap backBut");
 		Assert.Equal("selectLevel", Level);
 	}
 

@@ -9,7 +9,7 @@ public class testForce : MonoBehaviour {
 
 	public float explosiveDelay = 5f;
 	
-	public virtual void Update()
+	public virtual void Start()
 	{
 		StartCoroutine(Fire());
 	}

@@ -280,7 +280,7 @@ public class MoveCam : MonoBehaviour
 		if (butSpawnFigher3.HitTest (spot)) {
 			spawnWarrior (fighter3,2);
 		}
-		if (upgradeGoldStore.HitTest (spot)) {
+		if (!paused && upgradeGoldStore.HitTest (spot)) {
 			int ps = data.getGoldStore();
 			data.upgradeGoldStore();
 			if (ps != data.getGoldStore()){
@@ -343,8 +343,9 @@ private static AndroidJavaClass AdClass;
 			} else {
 				if (shakeTimer>1.5f){
 					shakeCam = false;
-					newCoords.y = cameraCoords.y - transform.position.y;
-					newCoords.z = cameraCoords.z - transform.position.z;
+					newCoords.y = cameraCoords.y;
+					newCoords.z = cameraCoords.z;
+					transform.rotation = cameraRotation;
 				}
 			}
 		}
@@ -399,7 +400,7 @@ private static AndroidJavaClass AdClass;
 		}
 	}	
 	void castSpell (int spell){
-		if (timeoutSpell>0)
+		if (timeoutSpell>0 || paused)
 			return;
 		timeoutSpell = data.getSpellAttribute (spellNo, 1);
 		Vector3 startpos = new Vector3 (data.getCamX (), 7.233984f, -9.16f);
@@ -422,6 +423,8 @@ private static AndroidJavaClass AdClass;
 
 	void spawnWarrior (GameObject org, int type)
 	{
+		if (paused)
+			return;
 		switch (type) {
 		case 0:
 			if (timeoutFighter1>0)

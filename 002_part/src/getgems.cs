@@ -56,6 +56,17 @@ public class getgems : MonoBehaviour
         sponsorPayPlugin.RequestNewCoins();
     }
 
+    void OnDestroy()
+    {
+        if (null == sponsorPayPlugin)
+        {
+            return;
+        }
+        sponsorPayPlugin.OnDeltaOfCoinsReceived -= OnSPDeltaOfCoinsReceived;
+        sponsorPayPlugin.OnDeltaOfCoinsRequestFailed -= OnSPDeltaOfCoinsRequestFailed;
+        sponsorPayPlugin.OnOfferWallResultReceived -= OnOFWResultReceived;
+    }
+
     // OfferWall callbacks.
     public void OnOFWResultReceived(string message)
     {
@@ -93,7 +104,8 @@ public class getgems : MonoBehaviour
         if (!startGoogle)
         {
             initSponsorPay();
-            sponsorPayPlugin.LaunchOfferWall(customCurrencyName);
+            if (null != sponsorPayPlugin)
+                sponsorPayPlugin.LaunchOfferWall(customCurrencyName);
             launched = 0.01f;
             startGoogle = true;
             return;

@@ -135,12 +135,12 @@ public class MoveCam : MonoBehaviour
 	private void initUI(){
 		scale = Mathf.Min(Screen.height/480f, Screen.width/850f);
 		
-		foreach (GUIText a in FindObjectsOfType(typeof(GUIText))as GUIText[]) {
+		foreach (GUIText a in FindObjectsOfType(typeof(GUIText))) {
 			a.pixelOffset*=scale;
 			a.fontSize = Mathf.RoundToInt( a.fontSize*scale);
 		}
 		
-		foreach (GUITexture a in FindObjectsOfType(typeof(GUITexture))as GUITexture[]) {
+		foreach (GUITexture a in FindObjectsOfType(typeof(GUITexture))) {
 			a.pixelInset = new Rect(a.pixelInset.x*scale, a.pixelInset.y*scale,a.pixelInset.width*scale,a.pixelInset.height*scale);
 		}
 		
@@ -161,7 +161,7 @@ public class MoveCam : MonoBehaviour
 
 		float d = 59;
 		while (amount>0) {
-			GameObject go = spawns [Random.Range ((int)0, (int)6)];
+			GameObject go = spawns [Random.Range (0, 6)];
 			Instantiate (go, new Vector3 (d, 7f, -10.9f), go.transform.rotation);
 			d -= 21.5035f;
 			amount--;

@@ -122,7 +122,7 @@ public class MyDataBean
 	
 	public int getSpellLevel(int spell, int attribute)
 	{
-		return (int)PlayerPrefs.GetInt("spelldt"+spell+"/"+attribute, 0);
+		return PlayerPrefs.GetInt("spelldt"+spell+"/"+attribute, 0);
 	}
 	
 	public int getSpellUpgradePrice(int spell, int attribute)
@@ -223,7 +223,7 @@ public class MyDataBean
 	public int getFighterDefenceLevel(int type)
 	{
 		string key = "FighterDefenceLevel"+type;
-		return (int)PlayerPrefs.GetInt(key, 0);
+		return PlayerPrefs.GetInt(key, 0);
 	}
 	
 	public void setFighterAttackLevel(int type, int val)
@@ -235,7 +235,7 @@ public class MyDataBean
 	public int getFighterAttackLevel(int type)
 	{
 		string key = "FighterAttackLevel"+type;
-		return (int)PlayerPrefs.GetInt(key, 0);
+		return PlayerPrefs.GetInt(key, 0);
 	}
 	
 	public int getFighterAttackUpgradePrice(int type)
@@ -458,7 +458,7 @@ public class MyDataBean
 		bugsInLevel = idx + 1;
 		// Pacing tightens slowly with level and count. At level 0 and idx 3: 11 − sqrt(1 +
 		// sqrt(4)) ≈ 9.27.
-		bugGenSpeed = 11f - Mathf.Sqrt(1+0.2f * level + Mathf.Sqrt((float)bugsInLevel));
+		bugGenSpeed = 11f - Mathf.Sqrt(1+0.2f * level + Mathf.Sqrt(bugsInLevel));
 		idx += level;
 		// From here idx includes the level, and certain indices shorten the next delay to 0.8.
 		if (idx > 3 && idx % 6 == 1) //Gazlonel

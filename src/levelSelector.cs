@@ -71,12 +71,12 @@ public class levelSelector : MonoBehaviour
     void initUI()
     {
         float scale = Mathf.Min(Screen.height / 480.0f, Screen.width / 850.0f);
-        foreach (GUIText thisText in FindObjectsOfType(typeof(GUIText)) as GUIText[])
+        foreach (GUIText thisText in FindObjectsOfType(typeof(GUIText)))
         {
             thisText.pixelOffset *= scale;
             thisText.fontSize = Mathf.RoundToInt(thisText.fontSize * scale);
         }
-        foreach (GUITexture thisGUITexture in FindObjectsOfType(typeof(GUITexture)) as GUITexture[])
+        foreach (GUITexture thisGUITexture in FindObjectsOfType(typeof(GUITexture)))
         {
             thisGUITexture.pixelInset = new Rect(thisGUITexture.pixelInset.x * scale, thisGUITexture.pixelInset.y * scale,
                 thisGUITexture.pixelInset.width * scale, thisGUITexture.pixelInset.height * scale);

@@ -22,13 +22,13 @@ public class victory : MonoBehaviour {
     {
         float scale = Mathf.Min(Screen.height / 480f, Screen.width / 850f);
 
-        foreach (GUIText text in (GUIText[])FindObjectsOfType(typeof(GUIText)))
+        foreach (GUIText text in FindObjectsOfType(typeof(GUIText)))
         {
             text.pixelOffset *= scale;
             text.fontSize = Mathf.RoundToInt(text.fontSize * scale);
         }
 
-        foreach (GUITexture texture in (GUITexture[])FindObjectsOfType(typeof(GUITexture)))
+        foreach (GUITexture texture in FindObjectsOfType(typeof(GUITexture)))
         {
             texture.pixelInset = new Rect(texture.pixelInset.x * scale, texture.pixelInset.y * scale, texture.pixelInset.width * scale, texture.pixelInset.height * scale);
         }

@@ -53,8 +53,8 @@ public class MoveCam : MonoBehaviour
 	void Start ()
 	{
 		spellNo = PlayerPrefs.GetInt ("spell");
-		cameraCoords = new Vector3 (transform.position.x, transform.position.y, transform.position.z);
-		cameraRotation = new Quaternion (transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w);
+		cameraCoords = transform.position;
+		cameraRotation = transform.rotation;
 		
 		if (spellNo == 0) {
 			Destroy (castSpellBut2);
@@ -170,9 +170,8 @@ public class MoveCam : MonoBehaviour
 		GameObject end = spawns [6];
 		Instantiate (end, new Vector3 (d, 7f, -10.9f), end.transform.rotation);
 
-		GameObject escape = endPoint;
 		d -= 23;
-		escape.transform.Translate (Vector3.left * (escape.transform.position.x - d));
+		endPoint.transform.Translate (Vector3.left * (endPoint.transform.position.x - d));
 	}
 	
 	

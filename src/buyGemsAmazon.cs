@@ -97,7 +97,6 @@ public class buyGemsAmazon : MonoBehaviour
     void purchaseSuccessfulEvent(AmazonReceipt receipt)
     {
         Debug.Log("purchaseSuccessfulEvent: " + receipt);
-        string success = receipt.token;
         Debug.Log("success token : " + receipt.token);
         MyDataBean data = MyDataBean.getInstance();
 

@@ -156,8 +156,7 @@ public class movefighter : MonoBehaviour
             if (attackState > data.getFighterAnimationAttackTO(type) && IsAttack() && atkTimer <= 0.0f)
             {
                 atkTimer += animatorState.length;
-                bug_walk tmp = target.GetComponent<bug_walk>();
-                tmp.damage(attackdmg, type);
+                target.GetComponent<bug_walk>().damage(attackdmg, type);
             }
         }
         else

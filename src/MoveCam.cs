@@ -459,7 +459,7 @@ private static AndroidJavaClass AdClass;
 		
 		updateGUI ();
 		warriors++;
-		GameObject cf = Instantiate (org, new Vector3 (data.getCamX () + 5f, 7.033984f, -9.9f + warriors * 4 % 9 * 0.185f), Quaternion.identity) as GameObject;
+		GameObject cf = Instantiate (org, new Vector3 (data.getCamX () + 5f, data.groundY, -9.9f + warriors * 4 % 9 * 0.185f), Quaternion.identity) as GameObject;
 		cf.SetActive (true);
 		cf.name = "Warrior" + warriors;
 		

@@ -16,7 +16,7 @@ public class MyDataBean
 	/// Created and reset on the first getInstance call and kept until the process ends.
 	/// </summary>
 	public static MyDataBean instance;
-	private GameObject fighter;
+	private GameObject firstFighter;
 	/// <summary>
 	/// Only lowered by setFirstFighter. bug_walk loads the lost scene once a bug's x is more than 5
 	/// past it.
@@ -26,7 +26,7 @@ public class MyDataBean
 	/// The registered bug with the largest x, kept up to date by bug_walk and cleared when that bug
 	/// dies.
 	/// </summary>
-	private GameObject fbug;
+	private GameObject firstBug;
 	private int level;
 	private int gems;
 	public string[] adsConfig = {"com.fendavo.ads.AdMobAdCaller", "displayAds", "hideAds"};
@@ -197,21 +197,21 @@ public class MyDataBean
 
 	public GameObject getNearestFighter(float x)
 	{
-		// maxSmaller ends as the closest fighter with x greater than the given x, and minBigger as
-		// the closest one at or below it.
-		GameObject maxSmaller = null, minBigger = null;
+		// nearestAhead ends as the closest fighter with x greater than the given x, and nearestBehind
+		// as the closest one at or below it.
+		GameObject nearestAhead = null, nearestBehind = null;
 		foreach(GameObject f in fighters)
 		{
 			if (f.transform.position.x > x)
 			{
-				if (maxSmaller == null || maxSmaller.transform.position.x > f.transform.position.x)
-					maxSmaller = f;
+				if (nearestAhead == null || nearestAhead.transform.position.x > f.transform.position.x)
+					nearestAhead = f;
 			}
-			else if (minBigger == null || minBigger.transform.position.x < f.transform.position.x)
-				minBigger = f;
+			else if (nearestBehind == null || nearestBehind.transform.position.x < f.transform.position.x)
+				nearestBehind = f;
 		}
 		// A fighter ahead is preferred. If the list is empty, null is returned.
-		return maxSmaller != null ? maxSmaller : minBigger;
+		return nearestAhead != null ? nearestAhead : nearestBehind;
 	}
 	
 	public void setFighterDefenceLevel(int type, int val)
@@ -429,10 +429,10 @@ public class MyDataBean
 		PlayerPrefs.SetInt("gems", gems);
 	}
 	
-	public void addGems(int gadd)
+	public void addGems(int amount)
 	{
 		// Changes memory only, so saveState or useGems must run to persist it.
-		gems += gadd;
+		gems += amount;
 	}
 	
 	public void bugKilled(int type, Vector3 pos)
@@ -606,24 +606,24 @@ public class MyDataBean
 		return 6 + mod;
 	}
 
-	public void setFirstBug(GameObject ff)
+	public void setFirstBug(GameObject bug)
 	{
-		fbug = ff;
+		firstBug = bug;
 	}
 
 	public GameObject getFirstBug()
 	{
-		return fbug;
+		return firstBug;
 	}
 	
-	public void setFirstFighter(GameObject ff)
+	public void setFirstFighter(GameObject fighter)
 	{
-		fighter = ff;
-		if (ff != null)
+		firstFighter = fighter;
+		if (fighter != null)
 		{
 			// camX only moves left here, following a fighter further left.
-			if (ff.transform.position.x < camX)
-				setCamX(ff.transform.position.x);
+			if (fighter.transform.position.x < camX)
+				setCamX(fighter.transform.position.x);
 		}
 	}
 	public void setCamX(float x)
@@ -638,7 +638,7 @@ public class MyDataBean
 
 	public GameObject getFirstFighter()
 	{
-		return fighter;
+		return firstFighter;
 	}
 	
 	void Start () 

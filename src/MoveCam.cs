@@ -280,9 +280,9 @@ public class MoveCam : MonoBehaviour
 			spawnWarrior (fighter3,2);
 		}
 		if (!paused && upgradeGoldStore.HitTest (spot)) {
-			int ps = data.getGoldStore();
+			int oldStore = data.getGoldStore();
 			data.upgradeGoldStore();
-			if (ps != data.getGoldStore()){
+			if (oldStore != data.getGoldStore()){
 				timeoutFlame = 5f;
 			}
 			updateGUI();

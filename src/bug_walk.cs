@@ -71,10 +71,10 @@ public class bug_walk : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{	
-		float DELTA_TIME = Time.deltaTime;
+		float deltaTime = Time.deltaTime;
 		if (data.isFrozen())
 		{
-			DELTA_TIME = 0;
+			deltaTime = 0;
 			// The speed is saved only while the animator still runs, so the backup is not
 			// overwritten with zero on later frozen frames.
 			if (animator.speed > 0.001)
@@ -91,16 +91,16 @@ public class bug_walk : MonoBehaviour
 		}
 		
 		// Frozen frames add nothing, so attack timing pauses too.
-		refTimer += DELTA_TIME;
+		refTimer += deltaTime;
 		if (!IsAlive())
 			return;
 		if (this.gameObject.transform.position.y > data.groundY+0.001f)
 		{
-			this.gameObject.transform.Translate(Vector3.down * 5f * DELTA_TIME);
+			this.gameObject.transform.Translate(Vector3.down * 5f * deltaTime);
 			if (this.gameObject.transform.position.y < data.groundY)
 				this.gameObject.transform.Translate(Vector3.down*(this.gameObject.transform.position.y-data.groundY));
-			GameObject ff = data.getFirstBug();
-			if (ff == null || (ff != this.gameObject && (this.transform.position.x > ff.transform.position.x)))
+			GameObject firstBug = data.getFirstBug();
+			if (firstBug == null || (firstBug != this.gameObject && (this.transform.position.x > firstBug.transform.position.x)))
 				data.setFirstBug(this.gameObject);
 			return;
 		}
@@ -125,8 +125,8 @@ public class bug_walk : MonoBehaviour
 					animator.SetBool("attack", true);
 					animator.SetBool("walk", false);
 					walk = false;
-					GameObject ff = data.getFirstBug();
-					if (ff == null || (ff != this.gameObject && (this.transform.position.x > ff.transform.position.x)))
+					GameObject firstBug = data.getFirstBug();
+					if (firstBug == null || (firstBug != this.gameObject && (this.transform.position.x > firstBug.transform.position.x)))
 						data.setFirstBug(this.gameObject);
 					
 				}
@@ -142,9 +142,9 @@ public class bug_walk : MonoBehaviour
 			target = data.getNearestFighter(this.transform.position.x);
 			animator.SetBool("attack", false);
 			animator.SetBool("walk", true);
-			this.transform.Translate(Vector3.forward*(0.8f*DELTA_TIME));
-			GameObject ff = data.getFirstBug();
-			if (ff == null || (ff != this.gameObject && (this.transform.position.x > ff.transform.position.x)))
+			this.transform.Translate(Vector3.forward*(0.8f*deltaTime));
+			GameObject firstBug = data.getFirstBug();
+			if (firstBug == null || (firstBug != this.gameObject && (this.transform.position.x > firstBug.transform.position.x)))
 				data.setFirstBug(this.gameObject);
 
 			// The level is lost once the bug is more than 5 units right of camX. Gems are saved

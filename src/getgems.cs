@@ -16,7 +16,7 @@ public class getgems : MonoBehaviour
 
     float launched;
 
-    bool startGoogle;
+    bool offerWallStarted;
 
     // Use this for initialization
     void Start()
@@ -101,13 +101,13 @@ public class getgems : MonoBehaviour
     void Update()
     {
 
-        if (!startGoogle)
+        if (!offerWallStarted)
         {
             initSponsorPay();
             if (null != sponsorPayPlugin)
                 sponsorPayPlugin.LaunchOfferWall(customCurrencyName);
             launched = 0.01f;
-            startGoogle = true;
+            offerWallStarted = true;
             return;
         }
         else

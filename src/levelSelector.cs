@@ -179,17 +179,17 @@ public class levelSelector : MonoBehaviour
         }
         else
         {
-            bool finished = false;
+            bool isTouches = false;
             foreach (Touch touch in Input.touches)
             {
-                finished = true;
+                isTouches = true;
                 if (touch.phase == TouchPhase.Began)
                 {
                     ClickOnScreen(touch.position);
                     isTouch = true;
                 }
             }
-            if (!finished)
+            if (!isTouches)
             {
                 isTouch = false;
             }

@@ -42,9 +42,9 @@ public class movefighter : MonoBehaviour
         Component[] components = this.GetComponents(typeof(AudioSource));
         sounds = new AudioSource[components.Length];
         int cpt = 0;
-        foreach (Component _com in components)
+        foreach (Component component in components)
         {
-            sounds[cpt++] = _com as AudioSource;
+            sounds[cpt++] = component as AudioSource;
         }
     }
 
